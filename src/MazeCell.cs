@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class MazeCell : MonoBehaviour
+public partial class MazeCell : MonoBehaviour
 {
     [Header("Maze Creation Prefabs")]
     [SerializeField]
@@ -35,7 +35,6 @@ public class MazeCell : MonoBehaviour
 
 
     public CellType cellType { get; private set; }
-    public CellRoomEdge doorDirection { get; private set; }
     public bool IsVisited { get; private set; }
 
     /// <summary>
@@ -63,11 +62,6 @@ public class MazeCell : MonoBehaviour
     public void SetCellRoomEdge(CellRoomEdge RemainingEdgeDirection)
     {
         doorDirection = RemainingEdgeDirection;
-    }
-
-    public bool IsBannerCell() 
-    {
-        return _isBannerCell;
     }
 
     public List<GameObject> GetCellsBanners()

@@ -1,0 +1,9 @@
+/// <summary>
+/// The loot tables of ItemDatabaseManager.
+/// </summary>
+public enum LootGrade
+{
+    common,
+    uncommon,
+    rare
+}
