@@ -107,7 +107,7 @@ namespace UnityEngine
     {
         Material _material;
         /// <summary>Each renderer has its own material instance, as Unity's .material gives.</summary>
-        public Material material { get => _material ??= new Material(); set => _material = value; }
+        public Material material => _material ??= new Material();
     }
 
     public class SpriteRenderer : Renderer
