@@ -192,9 +192,15 @@ public class MazeGenerator : MonoBehaviour
         GenerateRooms();
 
         // The carve recurses once per newly reached cell, so the call depth can approach
-        // _mazeWidth * _mazeDepth on a large grid. If [0,0] lies inside a room, carving still
-        // starts there and spreads into any unvisited neighbours.
-        GenerateMaze(null, _mazeGrid[0, 0]);
+        // _mazeWidth * _mazeDepth on a large grid. It starts from every cell still unvisited
+        // once the rooms are cut, so corridors that rooms and the border wall in are carved too.
+        foreach (MazeCell cell in _mazeGrid)
+        {
+            if (cell.IsVisited == false)
+            {
+                GenerateMaze(null, cell);
+            }
+        }
 
         if (_doorCountMin < 1)
         {
@@ -1044,9 +1050,9 @@ public class MazeGenerator : MonoBehaviour
             return;
         }
 
-        // Random player position
-        float randX = UnityEngine.Random.Range(0, _mazeWidth * _cellSize);
-        float randZ = UnityEngine.Random.Range(0, _mazeDepth * _cellSize);
+        // Random player position on the maze's cells, whose centres run from 0 to (size - 1) * _cellSize
+        float randX = UnityEngine.Random.Range(0, (_mazeWidth - 1) * _cellSize);
+        float randZ = UnityEngine.Random.Range(0, (_mazeDepth - 1) * _cellSize);
 
         CharacterController controller = _player.GetComponent<CharacterController>();
 

@@ -75,9 +75,11 @@ namespace Tests
         [Fact]
         public void J11_MazeIsBuiltWithRoomsDoorsNavmeshAndThePlayerPlaced()
         {
-            EnterDungeon();
+            // Seed 3 puts a room over [0,0]: the corridors must still be carved.
+            EnterDungeon(3);
             var grid = Grid;
             Assert.Equal(100, grid.Length);
+            Assert.Equal(MazeCell.CellType.Room, grid[0, 0].cellType);
             Assert.All(grid.Cast<MazeCell>(), c => Assert.True(c.IsVisited));
             var rooms = (List<List<Vector3>>)Generator.Get("_roomCellPositions");
             Assert.NotEmpty(rooms);
@@ -86,8 +88,8 @@ namespace Tests
             var surface = Object.FindObjectOfType<Unity.AI.Navigation.NavMeshSurface>();
             Assert.True(surface.HasData);
             Assert.All(All<Mob_EntityClass>(), m => Assert.True((bool)m.Get("_genNavMeshCompleted")));
-            Assert.InRange(Player.position.x, -2, 10 * Cell);
-            Assert.InRange(Player.position.z, -2, 10 * Cell);
+            Assert.InRange(Player.position.x, -Cell / 2f, 9.5f * Cell);
+            Assert.InRange(Player.position.z, -Cell / 2f, 9.5f * Cell);
             Assert.True(Player.GetComponent<CharacterController>().isGrounded);
             // Each room's banners carry one theme's texture.
             foreach (var room in rooms)
