@@ -63,13 +63,15 @@ namespace Host
                         _out.WriteLine($"unknown key: {(words.Length > 1 ? words[1] : "")}");
                         break;
                     case "walk":
-                        Input.SetAxis("Horizontal", Number(1)); Input.SetAxis("Vertical", Number(2));
-                        Seconds(Number(3));
+                        float right = Number(1), forward = Number(2), seconds = Number(3);
+                        Input.SetAxis("Horizontal", right); Input.SetAxis("Vertical", forward);
+                        Seconds(seconds);
                         Input.SetAxis("Horizontal", 0); Input.SetAxis("Vertical", 0);
                         Frames(1);
                         break;
                     case "look":
-                        Input.SetAxis("Mouse X", Number(1)); Input.SetAxis("Mouse Y", Number(2));
+                        float dx = Number(1), dy = Number(2);
+                        Input.SetAxis("Mouse X", dx); Input.SetAxis("Mouse Y", dy);
                         Frames(1);
                         Input.SetAxis("Mouse X", 0); Input.SetAxis("Mouse Y", 0);
                         break;
@@ -110,8 +112,9 @@ namespace Host
             var p = player.transform.position;
             float pitch = player.transform.Find("CameraRig").GetChild(0).localEulerAngles.x;
             if (pitch > 180) pitch -= 360;
-            return string.Format(CultureInfo.InvariantCulture, "player at ({0:F1}, {1:F1}, {2:F1}) facing {3:F0} degrees, pitch {4:F0}",
-                p.x, p.y, p.z, player.transform.eulerAngles.y, pitch);
+            var health = player.GetComponent<PlayerScr_HealthController>().Get("_currentHealth");
+            return string.Format(CultureInfo.InvariantCulture, "player at ({0:F1}, {1:F1}, {2:F1}) facing {3:F0} degrees, pitch {4:F0}, health {5}",
+                p.x, p.y, p.z, player.transform.eulerAngles.y, pitch, health);
         }
 
         /// <summary>Top view of the solid colliders around the player at body height, one character a unit.</summary>
@@ -146,6 +149,8 @@ namespace Host
             Show("loading screen", loading ? "shown" : "hidden");
             var outlined = Engine.Live<Outline>().Select(o => o.gameObject.name).Distinct().ToList();
             Show("outlined", outlined.Count == 0 ? "none" : string.Join(", ", outlined));
+            Show("sky", RenderSettings.skybox == null ? null : Math.Round(RenderSettings.skybox.GetFloat("_Rotation")).ToString(CultureInfo.InvariantCulture));
+            Show("fog", RenderSettings.fog ? RenderSettings.fogEndDistance.ToString("F1", CultureInfo.InvariantCulture) : null);
         }
 
         void Show(string what, string value)

@@ -56,6 +56,20 @@ namespace Tests
         }
 
         [Fact]
+        public void J3_MalformedWalkOrLookLeavesThePlayerStill()
+        {
+            Play();
+            var player = GameHost.Player.transform;
+            var start = player.position;
+            float yaw = player.eulerAngles.y;
+            var shown = Run("walk 1", "look 5", "wait 1");
+            Assert.Contains("bad command: walk 1", shown);
+            Assert.Contains("bad command: look 5", shown);
+            Assert.Equal(start, player.position);
+            Assert.Equal(yaw, player.eulerAngles.y);
+        }
+
+        [Fact]
         public void J3_PlayerFallsUntilGrounded()
         {
             Play();
