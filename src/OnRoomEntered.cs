@@ -12,6 +12,10 @@ public class OnRoomEntered : MonoBehaviour
     /// </summary>
     private static Coroutine _currentFogLerp;
     /// <summary>
+    /// The room that started _currentFogLerp, since only it can stop that coroutine
+    /// </summary>
+    private static OnRoomEntered _currentFogLerpRoom;
+    /// <summary>
     /// The speed at which the fog will lerp
     /// </summary>
     private float _fogChangeSpeed = 6;
@@ -126,23 +130,23 @@ public class OnRoomEntered : MonoBehaviour
     /// <param name="other">What entered this rooms space</param>
     private void OnTriggerEnter (Collider other)
     {
-        // Any collider arms the exit, not only the player, so a non-player enter can let a later
-        // player exit through.
-        _exitTriggerArmed = true;
-
         // Player must enter in order to trigger
         if (other.gameObject.tag == "Player")
         {
-            // The coroutine handle is static and shared by every room, so stopping it here cancels
-            // a lerp begun by another room before this one starts.
-            if (_currentFogLerp != null)
+            // Only the player's enter arms the exit.
+            _exitTriggerArmed = true;
+
+            // The coroutine handle is static and shared by every room, so stopping it here, through
+            // the room that started it, cancels a lerp begun by another room before this one starts.
+            if (_currentFogLerpRoom != null)
             {
-                StopCoroutine(_currentFogLerp);
+                _currentFogLerpRoom.StopCoroutine(_currentFogLerp);
                 _currentFogLerp = null;
             }
 
             // Start the lerp.
             _currentFogLerp = StartCoroutine(LerpFogEndDistance(_normalFogEndDistance, _thisRoomsFogEndDistance, (_fogChangeSpeed/2)));
+            _currentFogLerpRoom = this;
         }
     }
 
@@ -159,19 +163,21 @@ public class OnRoomEntered : MonoBehaviour
             //ignore this exit, since an Enter hasn’t armed it.
             return;
         }
-        // Disarmed before the tag check, so a non-player exit also uses up the arming.
-        _exitTriggerArmed = false;
         // Player must exit in order to trigger
         if (other.gameObject.tag == "Player")
         {
-            if (_currentFogLerp != null)
+            // Disarmed by the player's exit only, so another collider leaving keeps the arming.
+            _exitTriggerArmed = false;
+
+            if (_currentFogLerpRoom != null)
             {
-                StopCoroutine(_currentFogLerp);
+                _currentFogLerpRoom.StopCoroutine(_currentFogLerp);
                 _currentFogLerp = null;
             }
 
             // Start a new lerp.
             _currentFogLerp = StartCoroutine(LerpFogEndDistance(_thisRoomsFogEndDistance, _normalFogEndDistance, _fogChangeSpeed));
+            _currentFogLerpRoom = this;
         }    
     }
 

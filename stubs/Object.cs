@@ -136,7 +136,8 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+        /// <summary>Stops a coroutine that this behaviour started; another behaviour's is left running, as in Unity.</summary>
+        public void StopCoroutine(Coroutine routine) { if (routine != null && ReferenceEquals(routine.owner, this)) routine.done = true; }
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 

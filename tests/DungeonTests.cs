@@ -145,6 +145,15 @@ namespace Tests
             Assert.InRange(RenderSettings.fogEndDistance, 8.01f, roomFog - 0.01f);
             Run("wait 4");
             Assert.Equal(8f, RenderSettings.fogEndDistance);
+            // Into another room while the first room's exit lerp still runs: the new room's fog holds.
+            var other = rooms[1];
+            Teleport(room[0], 0);
+            Run("wait 4");
+            Teleport(corridor.transform.position, 0);
+            Run("wait 1");
+            Teleport(other[0], 0);
+            Run("wait 8");
+            Assert.Equal(other.Count + 2f, RenderSettings.fogEndDistance);
         }
 
         /// <summary>The door's panel centre; its hinge is the door's own position.</summary>
