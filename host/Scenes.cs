@@ -18,6 +18,7 @@ namespace Host
         public const int PlayerLayer = 3, EnemyLayer = 8;
         public const int CellSize = 4;
         public const string DatabasePath = "Scripts/Scriptable Objects/Debug/DefaultItemDatabaseArray";
+        public const string OutlinePath = "OutlineData/Default_Interactable_Data";
 
         static readonly (string name, int value)[] ItemList =
         {
@@ -33,6 +34,7 @@ namespace Host
         public Scenes()
         {
             _outline = Engine.Asset(ScriptableObject.CreateInstance<OutlineData>);
+            Engine.RegisterResource(OutlinePath, _outline);
             _items = Engine.Asset(() => ItemList.Select((item, id) => Item(id, item.name, item.value)).ToArray());
             var database = Engine.Asset(ScriptableObject.CreateInstance<DefaultItemDatabaseData>);
             database.Set("DefaultItemDatabase", _items.ToList());

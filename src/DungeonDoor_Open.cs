@@ -70,7 +70,7 @@ public class DungeonDoor_Open : MonoBehaviour, IInteractable
            
             if (_outlineData == null)
             {
-                _outlineData = Resources.Load<OutlineData>("/OutlineData/Default_Interactable_Data");
+                _outlineData = Resources.Load<OutlineData>("OutlineData/Default_Interactable_Data");
             }
 
             _outlineData.SetOutlineValues(_outlineComponent, gameObject);

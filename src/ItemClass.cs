@@ -124,7 +124,7 @@ public class ItemClass : MonoBehaviour, IInteractable
             }
             if (!_outlineData)
             {
-                _outlineData = Resources.Load<OutlineData>("/OutlineData/Default_Interactable_Data");
+                _outlineData = Resources.Load<OutlineData>("OutlineData/Default_Interactable_Data");
             }
             _outlineData.SetOutlineValues(_outlineComponent, gameObject);
         }

@@ -209,7 +209,7 @@ public class Mob_EntityClass : MonoBehaviour, IHasHealth
         if (!_damageOutlineData)
         {
             // Falls back to a default outline asset when none is set in the inspector.
-            _damageOutlineData = Resources.Load<OutlineData>("/OutlineData/Default_Interactable_Data");
+            _damageOutlineData = Resources.Load<OutlineData>("OutlineData/Default_Interactable_Data");
         }
         _damageOutlineData.SetOutlineValues(_outlineComponent, gameObject);
     }

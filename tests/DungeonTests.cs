@@ -59,6 +59,37 @@ namespace Tests
 
         static float Health(object o) => (float)o.Get("_currentHealth");
 
+        /// <summary>An object with the component and its inspector values, placed live as a scene would.</summary>
+        static T Placed<T>(string name, Vector3 at, params (string field, object value)[] fields) where T : Component
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.position = at;
+            var component = go.AddComponent<T>();
+            foreach (var (field, value) in fields) component.Set(field, value);
+            go.SetActive(true);
+            return component;
+        }
+
+        [Fact]
+        public void ChestItemDoorAndMobWithoutOutlineDataTakeTheDefault()
+        {
+            Play();
+            int mark = Screen.ToString().Length;
+            var far = new Vector3(100, 0, 100);
+            var pieces = new Component[]
+            {
+                Placed<CanLoot>("Chest", far),
+                Placed<ItemClass>("Item", far, ("_itemID", 0), ("_itemName", "Gold Coin"), ("_itemValue", 5),
+                    ("_itemTextures", new[] { new Texture() }), ("_isInteractableItem", true)),
+                Placed<DungeonDoor_Open>("Door", far, ("_isInteractableItem", true)),
+                Placed<Mob_EntityClass>("Mob", far, ("_thisMobsData", ScriptableObject.CreateInstance<MobData>())),
+            };
+            Run("wait 0.1");
+            Assert.DoesNotContain("[Error]", Screen.ToString().Substring(mark));
+            Assert.All(pieces, p => Assert.False(p.GetComponent<Outline>().enabled));
+        }
+
         [Fact]
         public void J10_PortalShowsLoadingThenSwapsTheOverworldForTheDungeon()
         {
