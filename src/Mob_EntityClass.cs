@@ -179,7 +179,7 @@ public class Mob_EntityClass : MonoBehaviour, IHasHealth
         _generator = GameObject.FindGameObjectWithTag("MazeGenerator")?.GetComponent<MazeGenerator>();
         
         // Without a tagged MazeGenerator the completion event never fires, so the agent is never
-        // added and the state machine's agent calls have no agent to use.
+        // added and Update never runs the state machine.
         if (_generator != null)
             _generator.OnMazeNavMeshSetupCompleted += MazeGenFinished_NavMeshSetUp;
 
@@ -341,7 +341,7 @@ public class Mob_EntityClass : MonoBehaviour, IHasHealth
         _playerDistance = Vector3.Distance(transform.position, _sceneLoader.GetPlayerPosition());
         CheckIfMobEnabled();
 
-        if (!_entityIsEnabled){ return; } // Only check the rest if the mob is enabled
+        if (!_entityIsEnabled || _mobNavAgent == null){ return; } // Only check the rest if the mob is enabled and its agent is added
 
         DamageSphereCast();   // Casts the damage sphere if castingsphere returns true
         // While attacking, detection and state switching are skipped so the attack animation is
@@ -511,8 +511,7 @@ public class Mob_EntityClass : MonoBehaviour, IHasHealth
                 MoveMob();
                 break;
             case MobState.TAKING_DAMAGE:
-                // _mobNavAgent is added only after NavMesh setup, so these calls assume the maze
-                // has finished generating.
+                // _mobNavAgent is added only after NavMesh setup; Update waits for it.
                 _mobNavAgent.isStopped = true;
                 _thisMobsAnimator.SetBool("isMoving", false);
                 break;

@@ -384,6 +384,18 @@ namespace Tests
         }
 
         [Fact]
+        public void J19_MobNearThePlayerWaitsForItsAgentWithoutErrors()
+        {
+            Play();
+            int mark = Screen.ToString().Length;
+            var data = ScriptableObject.CreateInstance<MobData>();
+            var mob = Placed<Mob_EntityClass>("Mob", Player.position + new Vector3(-6, 0, 0), ("_thisMobsData", data));
+            Run("wait 0.5");
+            Assert.DoesNotContain("[Error]", Screen.ToString().Substring(mark));
+            Assert.True((bool)mob.Get("_entityIsEnabled"));
+        }
+
+        [Fact]
         public void J19_MobBeyondTheActivationRadiusStaysAsleep()
         {
             var mob = EnterDungeonWith(() => All<Mob_EntityClass>().FirstOrDefault(m => Vector3.Distance(m.transform.position, Player.position) > 18));
