@@ -353,8 +353,9 @@ public class Mob_EntityClass : MonoBehaviour, IHasHealth
         }
 
         // Order matters: detection sets MOVING or IDLE, then the attack check may override it with
-        // ATTACKING before the state is acted on.
-        CheckIfDetectPlayer(); // Checks if player is within detection range
+        // ATTACKING before the state is acted on. A mob taking damage keeps that state until
+        // HitReaction ends it.
+        if (_thisMobsState != MobState.TAKING_DAMAGE) { CheckIfDetectPlayer(); } // Checks if player is within detection range
         CheckIfAttack(_playerDistance); // Checks if this enemy should attack
         Mob_State(); // Selects which action to take, IDLE, CHASE, ATTACK
     }

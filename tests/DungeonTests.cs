@@ -360,9 +360,9 @@ namespace Tests
         }
 
         /// <summary>A mob 6 units from the player, in a dungeon whose navmesh event has come.</summary>
-        Mob_EntityClass MobNearby()
+        Mob_EntityClass MobNearby(Func<Mob_EntityClass, bool> which = null)
         {
-            var mob = EnterDungeonWith(() => All<Mob_EntityClass>().FirstOrDefault());
+            var mob = EnterDungeonWith(() => All<Mob_EntityClass>().FirstOrDefault(which ?? (m => true)));
             var root = mob.transform.parent;
             var spot = CellAt(root.position).transform.position + new Vector3(6, 0, 0);
             Teleport(spot, -90);
@@ -381,6 +381,19 @@ namespace Tests
             Run("wait 3");
             Assert.InRange(Vector3.Distance(mob.transform.position, Player.position), 1.5f, 2.5f);
             Assert.True(Health(health) < 100f);
+        }
+
+        [Fact]
+        public void J19_HitStopsTheChaseUntilTheReactionEnds()
+        {
+            var mob = MobNearby(m => m.GetComponent<Mob_MovementClass>() == null);
+            Run("wait 0.3");
+            mob.ChangeHealth(5);
+            var hitAt = mob.transform.position;
+            Run("wait 0.3");
+            Assert.Equal(hitAt, mob.transform.position);
+            Run("wait 1");
+            Assert.True(Vector3.Distance(mob.transform.position, Player.position) < Vector3.Distance(hitAt, Player.position) - 1);
         }
 
         [Fact]
