@@ -184,9 +184,6 @@ public class SceneManager_Scr : MonoBehaviour
 	
 	
 	
-	/// <summary>
-	/// MainMenu_UI has no case here, so it falls to the error path with a null name.
-	/// </summary>
 	public void WaitWhileLoad(SceneName SceneName, LoadSceneMode loadMode)
 	{
 		string loadedSceneName;
@@ -207,6 +204,10 @@ public class SceneManager_Scr : MonoBehaviour
 			
 			case global::SceneName.PlayerScene:
 				loadedSceneName = _PlayerScene;
+				break;
+
+			case global::SceneName.MainMenu_UI:
+				loadedSceneName = _MainMenuUI_Scene;
 				break;
 
 			default:

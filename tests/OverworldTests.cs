@@ -233,5 +233,15 @@ namespace Tests
             scenes.ManagerMasterScene(loadState.UNLOAD);
             Assert.Contains("scenes: Player Mechanics, Overworld", Run("wait 0.1"));
         }
+
+        [Fact]
+        public void J23_WaitWhileLoadTakesTheMenuScene()
+        {
+            Play();
+            SceneManager_Scr.Instance.WaitWhileLoad(SceneName.MainMenu_UI, LoadSceneMode.Additive);
+            var shown = Run("wait 3.5");
+            Assert.Contains("Scene: MainMenu_UI_Scene has been LOADED", shown);
+            Assert.DoesNotContain("[Error]", shown);
+        }
     }
 }
