@@ -76,6 +76,8 @@ public class MainMenu_UI : MonoBehaviour
         {
             return;
         }
+        // One press starts the game; later presses before the menu unloads are ignored.
+        _buttonsEnabled = false;
 
         Debug.LogWarning("GAME STARTING");
 

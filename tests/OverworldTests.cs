@@ -34,6 +34,13 @@ namespace Tests
         }
 
         [Fact]
+        public void J2_PlayPressedTwiceLoadsEachSceneOnce()
+        {
+            Start();
+            Assert.Contains("scenes: Const Managers, Overworld, Player Mechanics\n", Run("wait 3", "play", "play", "wait 1"));
+        }
+
+        [Fact]
         public void J3_MouseLookWalkSprintAndGravity()
         {
             Play();
