@@ -96,9 +96,9 @@ public class RandomRotation_OnStart : MonoBehaviour
         }
         else
         {
-            // Additive mode adds the chosen angles to the current ones, so unselected axes come
-            // out doubled, e.g. a current x of 30 becomes 60.
-            this.gameObject.transform.eulerAngles = this.gameObject.transform.eulerAngles + newRotation;
+            // Additive mode adds the chosen angles to the current ones; unselected axes keep their
+            // current angle.
+            this.gameObject.transform.eulerAngles = this.gameObject.transform.eulerAngles + new Vector3(_randomize_X_Rotation ? _x : 0f, _randomize_Y_Rotation ? _y : 0f, _randomize_Z_Rotation ? _z : 0f);
         }
         
     }

@@ -352,7 +352,8 @@ namespace Tests
                 Assert.Equal(30f, quarter.transform.eulerAngles.x, 2);
             }
             var additive = Rotator(true, true, true, new Vector3(30, 0, 0));
-            Assert.Equal(60f, additive.transform.eulerAngles.x, 2);
+            Assert.Equal(30f, additive.transform.eulerAngles.x, 2);
+            Assert.Equal(0f, MathF.Round(additive.transform.eulerAngles.y) % 90f);
             var none = Rotator(false, false, false, Vector3.zero);
             Run("wait 0.1");
             Assert.False(none);
