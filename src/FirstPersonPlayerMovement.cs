@@ -5,8 +5,8 @@ using UnityEngine;
 public class FirstPersonPlayerMovement : MonoBehaviour
 {
     [Header("Camera Movement")]
-    [SerializeField] [Range(1f, 500f)] private float _mouseSensitivityX = 100f;
-    [SerializeField] [Range(1f, 500f)] private float _mouseSensitivityY = 100f;
+    [SerializeField] [Range(1f, 500f)] private float _mouseSensitivityX = 2f;
+    [SerializeField] [Range(1f, 500f)] private float _mouseSensitivityY = 2f;
     [SerializeField] private float _rotationSmoothing = 10f;
     [SerializeField] private bool _enableHeadBobbing = true;
     [SerializeField] private float _bobFrequency = 2f;
@@ -57,9 +57,10 @@ public class FirstPersonPlayerMovement : MonoBehaviour
 
     void Update()
     {
-        // Camera rotation
-        float mouseX = Input.GetAxis("Mouse X") * _mouseSensitivityX * Time.deltaTime;
-        float mouseY = Input.GetAxis("Mouse Y") * _mouseSensitivityY * Time.deltaTime;
+        // Camera rotation: the mouse axes already hold this frame's movement, so they are not
+        // scaled by the frame time; a sensitivity of 2 turns 2 degrees per unit of movement.
+        float mouseX = Input.GetAxis("Mouse X") * _mouseSensitivityX;
+        float mouseY = Input.GetAxis("Mouse Y") * _mouseSensitivityY;
 
         _xRotation -= mouseY;
         // Pitch is limited asymmetrically, from −80° (up) to 60° (down).

@@ -60,6 +60,9 @@ namespace Tests
             var camera = player.Find("CameraRig").GetChild(0);
             Run("look 0 -100", "wait 1");
             Assert.Equal(60f, camera.localEulerAngles.x, 0);
+            // The same mouse move turns as far whatever the frame time (here slowed by the time scale).
+            Run("press Keypad2", "look 45 0", "press Keypad8");
+            Assert.Equal(270f, player.eulerAngles.y, 1);
         }
 
         [Fact]
