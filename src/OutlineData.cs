@@ -18,7 +18,8 @@ public class OutlineData : ScriptableObject
     {
         if(outlineComponent == null)
         {
-            outlineComponent = outlineObject.GetComponent<Outline>() ?? outlineObject.AddComponent<Outline>();
+            // Not ??, which the editor's placeholder for a missing component would pass unnoticed.
+            if (!outlineObject.TryGetComponent(out outlineComponent)) { outlineComponent = outlineObject.AddComponent<Outline>(); }
         }
 
         outlineComponent.OutlineColor = _outlineColour;
