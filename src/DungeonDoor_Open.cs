@@ -204,10 +204,12 @@ public class DungeonDoor_Open : MonoBehaviour, IInteractable
     }
 
     /// <summary>
-    /// Snaps to the start angle before tweening, so each new tween begins from a known yaw.
+    /// Stops the door's running tween and snaps to the start angle before tweening, so each new
+    /// tween begins from a known yaw.
     /// </summary>
     public void RotateDoor(float startYRotation, float endYRotation, float duration)
     {
+        transform.DOKill();
         transform.localRotation = Quaternion.Euler(0.0f, startYRotation, 0.0f);
         transform.DOLocalRotate(new Vector3(0, endYRotation, 0), duration).SetEase(Ease.OutExpo);
     }

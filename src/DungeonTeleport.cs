@@ -27,7 +27,7 @@ public class DungeonTeleport : MonoBehaviour, IInteractable
 		
 		_player = GameObject.FindGameObjectWithTag("Player");
 		
-		if (_dungeonGenName == null || _overworldName == null)
+		if (string.IsNullOrEmpty(_dungeonGenName) || string.IsNullOrEmpty(_overworldName))
 		{
 			Debug.LogError(
 				"Scene names incorrect or scenes do not exist.\n_dungeonGenerator or _overworld have not been set correctly.\n_dungeonGenerator: " +

@@ -99,14 +99,14 @@ public class ItemClass : MonoBehaviour, IInteractable
 
         _thisRenderer = GetComponent<Renderer>();
 
-        // With no textures, the texture step below reads index 0 of an empty array and throws.
+        // With no textures, the texture step below is skipped, so the outline setup still runs.
         if (_itemTextures.Length < 1)
         {
             Debug.LogError(_itemName + " HAS NO DEFAULT TEXTURE");
         }
 
         // Checks which init veriant spawn option is checked
-        if (_randomTwxtureOnSpawn)
+        else if (_randomTwxtureOnSpawn)
         {
             SetRandomTexture();
         }

@@ -64,7 +64,7 @@ public class MainMenu_UI : MonoBehaviour
         }
         else
         {
-            Debug.LogError("Image component not found on the specified GameObject./nAborting Game Load");
+            Debug.LogError("Image component not found on the specified GameObject.\nAborting Game Load");
             Application.Quit();
         }
     }

@@ -119,13 +119,13 @@ public partial class MazeCell : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns at once when use_light_sconce is set or the sconce is gone. Otherwise the sconce
+    /// Returns at once when use_light_sconce is off or the sconce is gone. Otherwise the sconce
     /// turns toward the first wall still present, checked in the order right, left, back, front,
     /// with yaws of 0, 180, 90 and -90.
     /// </summary>
     public void SetUpLights()
     {
-        if(use_light_sconce || _lightSconce == null) { return; }
+        if(!use_light_sconce || _lightSconce == null) { return; }
 
         _lightSconce.SetActive(true);
 

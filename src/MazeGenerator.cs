@@ -546,15 +546,15 @@ public class MazeGenerator : MonoBehaviour
     /// </summary>
     private void CreateRoomTrigger(int startX, int startZ, int roomWidth, int roomDepth)
     {
-        // Integer division: with _cellSize 5 this gives 2, not 2.5.
-        float mazeCellSizeOver2 = _cellSize / 2;
+        // Float division: with _cellSize 5 this gives 2.5.
+        float mazeCellSizeOver2 = _cellSize / 2f;
 
         // Create a GameObject for the trigger
         GameObject _triggerObject = new GameObject($"RoomTrigger_{startX * _cellSize}_{startZ * _cellSize}");
 
         //vars
-        float centerX = (startX * _cellSize) + ((roomWidth * _cellSize) / 2) - mazeCellSizeOver2; // Half of the room's width in WORLD SPACE
-        float centerZ = (startZ * _cellSize) + ((roomDepth * _cellSize) / 2) - mazeCellSizeOver2; // Half of the room's depth in WORLD SPACE
+        float centerX = (startX * _cellSize) + ((roomWidth * _cellSize) / 2f) - mazeCellSizeOver2; // Half of the room's width in WORLD SPACE
+        float centerZ = (startZ * _cellSize) + ((roomDepth * _cellSize) / 2f) - mazeCellSizeOver2; // Half of the room's depth in WORLD SPACE
 
 
         //trigger pos 
@@ -620,7 +620,7 @@ public class MazeGenerator : MonoBehaviour
             bool hasDoor = UnityEngine.Random.Range(0, _doorChance) == 0; // Adjust probability by modifying _doorChance
             if (hasDoor)
             {
-                if (CanPlaceDoor(cell, doorCells))
+                if (CanPlaceDoor(cell, validDoorCells))
                 {
                     validDoorCells.Add(cell);
                 }

@@ -48,9 +48,9 @@ public class MobData : ScriptableObject
         get => _attackSphereCircumference;
     }
     /// <summary>
-    /// The mask's bit value is exposed as a float, e.g. a mask with only layer 3 gives 8.
+    /// The mask's bit value as an int, e.g. a mask with only layer 3 gives 8.
     /// </summary>
-    public float EnemyLayer
+    public int EnemyLayer
     {
         get => (int)_enemyLayer;
     }

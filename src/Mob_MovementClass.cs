@@ -61,7 +61,7 @@ public class Mob_MovementClass : MonoBehaviour
         }
         else
         {
-            PlayerInRange = true;
+            PlayerInRange = _playerDistance <= 2 + _attackRange;
             _mobNavAgent.isStopped = true;
             _entityClass.ThisMobsAnimatior.SetBool("isMoving", false);
         }

@@ -360,10 +360,13 @@ namespace Tests
             Assert.Contains("[Error] Unneccisary rotation script on Prop", Screen.ToString());
         }
 
-        /// <summary>A mob 6 units from the player, in a dungeon whose navmesh event has come.</summary>
-        Mob_EntityClass MobNearby(Func<Mob_EntityClass, bool> which = null)
+        /// <summary>
+        /// A mob that its own agent moves (no Mob_MovementClass), 6 units from the player, in a dungeon
+        /// whose navmesh event has come.
+        /// </summary>
+        Mob_EntityClass MobNearby()
         {
-            var mob = EnterDungeonWith(() => All<Mob_EntityClass>().FirstOrDefault(which ?? (m => true)));
+            var mob = EnterDungeonWith(() => All<Mob_EntityClass>().FirstOrDefault(m => m.GetComponent<Mob_MovementClass>() == null));
             var root = mob.transform.parent;
             var spot = CellAt(root.position).transform.position + new Vector3(6, 0, 0);
             Teleport(spot, -90);
@@ -387,7 +390,7 @@ namespace Tests
         [Fact]
         public void J19_HitStopsTheChaseUntilTheReactionEnds()
         {
-            var mob = MobNearby(m => m.GetComponent<Mob_MovementClass>() == null);
+            var mob = MobNearby();
             Run("wait 0.3");
             mob.ChangeHealth(5);
             var hitAt = mob.transform.position;
