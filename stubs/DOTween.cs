@@ -77,15 +77,15 @@ namespace DG.Tweening
             }
         }
 
-        internal static int Kill(Object target) => _running.RemoveAll(t => ReferenceEquals(t.target, target));
+        internal static void Kill(Object target) => _running.RemoveAll(t => ReferenceEquals(t.target, target));
 
         internal static void Reset() => _running.Clear();
     }
 
     public static class ShortcutExtensions
     {
-        /// <summary>Stops the tweens whose target this is, where they stand; returns how many.</summary>
-        public static int DOKill(this Component target) => DOTween.Kill(target);
+        /// <summary>Stops the tweens whose target this is, where they stand.</summary>
+        public static void DOKill(this Component target) => DOTween.Kill(target);
 
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
         {
