@@ -42,7 +42,7 @@ public class Generic_ItemSpawn_OnStart : MonoBehaviour
         // ID-based spawn reads it.
         _itemDatabase = ItemDatabaseManager.Instance;
 
-        Transform meneTransform = transform;
+        Transform thisTransform = transform;
 
         // Delayed spawns repeat the same chance roll and type switch inside the coroutine, so any
         // change here must also be made there.
@@ -53,20 +53,20 @@ public class Generic_ItemSpawn_OnStart : MonoBehaviour
                 switch (_thisSpawnType)
                 {
                     case SpawnType.SingleItem:
-                        GameObject newItem1 = Instantiate(_itemDatabase.GetPrefab_ByID(_itemID), meneTransform.position, meneTransform.rotation);
-                        newItem1.transform.SetParent(meneTransform, true);
+                        GameObject newItem1 = Instantiate(_itemDatabase.GetPrefab_ByID(_itemID), thisTransform.position, thisTransform.rotation);
+                        newItem1.transform.SetParent(thisTransform, true);
                         break;
 
                     case SpawnType.RandomArray:
                         // Random.Range with ints excludes the upper bound, so every index in the
                         // array can be chosen; an empty array fails here.
-                        GameObject newItem2 = Instantiate(_itemDatabase.GetPrefab_ByID(_itemID_Array[(Random.Range(0, _itemID_Array.Length))]), meneTransform.position, meneTransform.rotation);
-                        newItem2.transform.SetParent(meneTransform, true);
+                        GameObject newItem2 = Instantiate(_itemDatabase.GetPrefab_ByID(_itemID_Array[(Random.Range(0, _itemID_Array.Length))]), thisTransform.position, thisTransform.rotation);
+                        newItem2.transform.SetParent(thisTransform, true);
                         break;
 
                     case SpawnType.PrefabItem:
-                        GameObject newItem3 = Instantiate(_itemPrefab, meneTransform.position, meneTransform.rotation);
-                        newItem3.transform.SetParent(meneTransform, true);
+                        GameObject newItem3 = Instantiate(_itemPrefab, thisTransform.position, thisTransform.rotation);
+                        newItem3.transform.SetParent(thisTransform, true);
                         break;
 
                     default:
@@ -85,18 +85,18 @@ public class Generic_ItemSpawn_OnStart : MonoBehaviour
                     switch(_thisSpawnType)
                     {
                         case SpawnType.SingleItem:
-                            GameObject newItem1 = Instantiate(_itemDatabase.GetPrefab_ByID(_itemID), meneTransform.position, meneTransform.rotation) ;
-                            newItem1.transform.SetParent(meneTransform, true);
+                            GameObject newItem1 = Instantiate(_itemDatabase.GetPrefab_ByID(_itemID), thisTransform.position, thisTransform.rotation) ;
+                            newItem1.transform.SetParent(thisTransform, true);
                             break;
 
                         case SpawnType.RandomArray:
-                            GameObject newItem2 = Instantiate(_itemDatabase.GetPrefab_ByID((_itemID_Array[Random.Range(0, _itemID_Array.Length)])), meneTransform.position, meneTransform.rotation);
-                            newItem2.transform.SetParent(meneTransform,true);
+                            GameObject newItem2 = Instantiate(_itemDatabase.GetPrefab_ByID((_itemID_Array[Random.Range(0, _itemID_Array.Length)])), thisTransform.position, thisTransform.rotation);
+                            newItem2.transform.SetParent(thisTransform,true);
                             break;
 
                         case SpawnType.PrefabItem:
-                            GameObject newItem3 = Instantiate(_itemPrefab, meneTransform.position, meneTransform.rotation);
-                            newItem3.transform.SetParent(meneTransform,true);
+                            GameObject newItem3 = Instantiate(_itemPrefab, thisTransform.position, thisTransform.rotation);
+                            newItem3.transform.SetParent(thisTransform,true);
                             break;
 
                         default:
@@ -108,7 +108,7 @@ public class Generic_ItemSpawn_OnStart : MonoBehaviour
         }
         else
         {
-            StartCoroutine(SpawnItems(meneTransform));
+            StartCoroutine(SpawnItems(thisTransform));
         }
     }
 
