@@ -71,7 +71,7 @@ public class MazeGenerator : MonoBehaviour
 
     // Parent objects for better organization in the Unity hierarchy
     [SerializeField] private LayerMask _navMeshLayers;
-    private NavMeshSurface NavMesh;
+    private NavMeshSurface _navMeshSurface;
     private GameObject _mazeHolder;
     private GameObject _mazeFloorHolder;
     private GameObject _mazeRoofHolder;
@@ -128,8 +128,8 @@ public class MazeGenerator : MonoBehaviour
 
         _mazeFloorHolder = new GameObject("_mazeFloorHolder");
         // The surface sits on the floor holder, and its layerMask decides which geometry is baked.
-        NavMesh = _mazeFloorHolder.AddComponent<NavMeshSurface>();
-        NavMesh.layerMask = _navMeshLayers;
+        _navMeshSurface = _mazeFloorHolder.AddComponent<NavMeshSurface>();
+        _navMeshSurface.layerMask = _navMeshLayers;
 
         _mazeRoofHolder = new GameObject("_mazeRoof_Holder");
 
@@ -215,7 +215,7 @@ public class MazeGenerator : MonoBehaviour
 
         // This first bake covers only walls, floor and doors. Furniture and mobs are spawned after
         // it, and BuildNavMesh() at the end bakes again so those objects are included.
-        NavMesh.BuildNavMesh();
+        _navMeshSurface.BuildNavMesh();
 
         GenerateRoomObjects();
         GenerateMobs();
@@ -417,7 +417,7 @@ public class MazeGenerator : MonoBehaviour
                 }
             }
 
-            List<MazeCell> TestA = new List<MazeCell>();
+            List<MazeCell> roomEdgeCells = new List<MazeCell>();
             // Room setup logic if placing the room is feasible.
             if (canPlaceRoom)
             {
@@ -473,7 +473,7 @@ public class MazeGenerator : MonoBehaviour
                             // CreateDoor indexes that neighbour directly.
                             if (!(currentMazeCell.transform.position.z / _cellSize == _mazeDepth - 1))
                             {
-                                TestA.Add(currentMazeCell);
+                                roomEdgeCells.Add(currentMazeCell);
                                 currentMazeCell.SetCellRoomEdge(CellRoomEdge.top);
                             }
 
@@ -487,7 +487,7 @@ public class MazeGenerator : MonoBehaviour
                             if (!(currentMazeCell.transform.position.x / _cellSize == _mazeWidth - 1))
                             { 
                                 currentMazeCell.SetCellRoomEdge(CellRoomEdge.right);
-                                TestA.Add(currentMazeCell);
+                                roomEdgeCells.Add(currentMazeCell);
                             }
                         }
                         else if (z == 0)
@@ -500,7 +500,7 @@ public class MazeGenerator : MonoBehaviour
                             if (!(currentMazeCell.transform.position.z / _cellSize == 0f))
                             {
                                 currentMazeCell.SetCellRoomEdge(CellRoomEdge.bottom);
-                                TestA.Add(currentMazeCell);
+                                roomEdgeCells.Add(currentMazeCell);
                             }
                         }
                         else if (x == 0)
@@ -512,7 +512,7 @@ public class MazeGenerator : MonoBehaviour
                             if (!(currentMazeCell.transform.position.x / _cellSize == 0f))
                             {
                                 currentMazeCell.SetCellRoomEdge(CellRoomEdge.left);
-                                TestA.Add(currentMazeCell);
+                                roomEdgeCells.Add(currentMazeCell);
                             }
                         }
                         else
@@ -529,7 +529,7 @@ public class MazeGenerator : MonoBehaviour
                 CreateRoomTrigger(startX, startZ, roomWidth, roomDepth);
                 // One list per room, in the order rooms are created. GenerateDoors runs over these
                 // after carving, so door openings are not closed again by the carve.
-                _RoomsEdgesArray.Add(TestA);
+                _RoomsEdgesArray.Add(roomEdgeCells);
 
                 roomsGenerated++;
                 failures = 0;
@@ -816,11 +816,11 @@ public class MazeGenerator : MonoBehaviour
 
                     // Passing the scene makes the collection instantiate into the dungeon scene
                     // before it is moved onto the cell.
-                    GameObject _RoomCollectionA = (GameObject)Instantiate
+                    GameObject roomCollection = (GameObject)Instantiate
                         (selectedRoomTheme.GetRandomThemedCollection(), _dungeonScene);
 
-                    _RoomCollectionA.transform.position = roomCell;
-                    _RoomCollectionA.transform.SetParent(roomCollectionsParentObj.transform);
+                    roomCollection.transform.position = roomCell;
+                    roomCollection.transform.SetParent(roomCollectionsParentObj.transform);
                     roomCollectionsParentObj.transform.SetParent(_mazeRoomItemCollectionsHolder.transform,true);
                 }
             }
@@ -1075,8 +1075,8 @@ public class MazeGenerator : MonoBehaviour
         yield return new WaitForEndOfFrame(); //less risk but also 10% performance hit
         // Clears the first bake before rebuilding, so only one set of navmesh data stays
         // registered.
-        NavMesh.RemoveData();
-        NavMesh.BuildNavMesh();
+        _navMeshSurface.RemoveData();
+        _navMeshSurface.BuildNavMesh();
         OnMazeNavMeshSetupCompleted?.Invoke();
     }
 }
