@@ -157,7 +157,7 @@ namespace Host
                 .Set("_maxRoomWidth", 4).Set("_maxRoomDepth", 4).Set("_minRoomWidth", 3).Set("_minRoomDepth", 3)
                 .Set("_roomSizeFactor", 25).Set("_collectionThemes", _themes)
                 .Set("_doorChance", 3).Set("_doorCountMax", 2).Set("_dungeonDoorPrefabs", new[] { _door })
-                .Set("_objectSpawnChangePercent", 50).Set("_monsterSpawnChangePercent", 10)
+                .Set("_objectSpawnChancePercent", 50).Set("_monsterSpawnChancePercent", 10)
                 .Set("_dungeonMobCollectionsPrefabs", _mobCollections).Set("_navMeshLayers", (LayerMask)1);
 
             var exit = Solid("DungeonExit", new Vector3(0, 1.5f, 0), new Vector3(1, 3, 1));

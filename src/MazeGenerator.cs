@@ -61,8 +61,8 @@ public class MazeGenerator : MonoBehaviour
     [SerializeField] GameObject[] _dungeonDoorPrefabs; // Prefab for the doors
 
     [Header("Room Object And Mob Spawn Settings")]
-    [SerializeField, Range(0, 100)] private int _objectSpawnChangePercent = 50;
-    [SerializeField, Range(0, 100)] private int _monsterSpawnChangePercent = 20;
+    [SerializeField, Range(0, 100)] private int _objectSpawnChancePercent = 50;
+    [SerializeField, Range(0, 100)] private int _monsterSpawnChancePercent = 20;
     [SerializeField] private GameObject[] _dungeonMobCollectionsPrefabs;
 
     // Player start SpawnPlayer
@@ -740,15 +740,15 @@ public class MazeGenerator : MonoBehaviour
 
     /// <summary>
     /// Gives each room one random theme and places a themed collection on each non-door cell with
-    /// chance _objectSpawnChangePercent out of 100. Banners on the room's outline cells get that
+    /// chance _objectSpawnChancePercent out of 100. Banners on the room's outline cells get that
     /// same theme.
     /// </summary>
     private void GenerateRoomObjects()
     {
         //check for object spawnChance
-        if (_objectSpawnChangePercent == 0)
+        if (_objectSpawnChancePercent == 0)
         {
-            Debug.LogError($"Spawn Chance Is {_objectSpawnChangePercent},\nEnding Item Spawning...");
+            Debug.LogError($"Spawn Chance Is {_objectSpawnChancePercent},\nEnding Item Spawning...");
             return;
         }
 
@@ -759,7 +759,7 @@ public class MazeGenerator : MonoBehaviour
         {
             // Only 1 to 100 spawns anything. Zero is already handled above, so this drops
             // out-of-range values for every room.
-            if (_objectSpawnChangePercent <= 0 || _objectSpawnChangePercent > 100)
+            if (_objectSpawnChancePercent <= 0 || _objectSpawnChancePercent > 100)
             {
                 continue;
             }
@@ -795,7 +795,7 @@ public class MazeGenerator : MonoBehaviour
 
                 // Random.Range(0, 100) returns 0 to 99, so 50 gives a 50% chance and 100 always
                 // spawns.
-                if (UnityEngine.Random.Range(0, 100) < _objectSpawnChangePercent)
+                if (UnityEngine.Random.Range(0, 100) < _objectSpawnChancePercent)
                 {
                     if (_roomItem_SpawnChance_DebugOn)
                     {
@@ -980,7 +980,7 @@ public class MazeGenerator : MonoBehaviour
     }
     /// <summary>
     /// Mobs only spawn on corridor cells, meaning CellType.Maze. Room, edge and door cells are
-    /// skipped. Each corridor cell rolls against _monsterSpawnChangePercent.
+    /// skipped. Each corridor cell rolls against _monsterSpawnChancePercent.
     /// </summary>
     private void GenerateMobs()
     {
@@ -995,7 +995,7 @@ public class MazeGenerator : MonoBehaviour
         {
             if (cell.cellType == MazeCell.CellType.Maze)
             {
-                if (UnityEngine.Random.Range(0, 100) < _monsterSpawnChangePercent)
+                if (UnityEngine.Random.Range(0, 100) < _monsterSpawnChancePercent)
                 {
                     Vector3 cellPos = cell.transform.position;
                     GameObject _mobCollectionsParent = new GameObject($"MobCollection_{cellPos}") { transform = { position = cellPos } }; ;
