@@ -21,7 +21,7 @@ public class InteractionsController : MonoBehaviour
         //Recenter the vector every frame when can in an UI activity
         _screenCenter = new Vector3(Screen.width / 2, Screen.height / 2, 0f);
         CastInteractionRay();
-        CheckForImput();
+        CheckForInput();
     }
 
     private void CastInteractionRay()
@@ -57,7 +57,7 @@ public class InteractionsController : MonoBehaviour
         }
     }
 
-    private void CheckForImput()
+    private void CheckForInput()
     {
         // Fires on key release, and only while something is highlighted.
         if(Input.GetKeyUp(KeyCode.F) && currentInteractable != null)

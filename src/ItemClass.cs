@@ -48,9 +48,9 @@ public class ItemClass : MonoBehaviour, IInteractable
     /// </summary>
     [Header("Texture Variation Options:")]
     [SerializeField]
-    private bool _randomTwxtureOnSpawn = false;
+    private bool _randomTextureOnSpawn = false;
     /// <summary>
-    /// If _randomTwxtureOnSpawn = false, sets the veriant the default texture should be set to when instantiating items.
+    /// If _randomTextureOnSpawn = false, sets the veriant the default texture should be set to when instantiating items.
     /// </summary>
     [SerializeField]
     private int _defaultVeriant_ID = 0;
@@ -95,7 +95,7 @@ public class ItemClass : MonoBehaviour, IInteractable
     {
         // Runs before textures and outline setup, so missing data is reported even if those steps
         // throw.
-        CheckRequredData();
+        CheckRequiredData();
 
         _thisRenderer = GetComponent<Renderer>();
 
@@ -106,7 +106,7 @@ public class ItemClass : MonoBehaviour, IInteractable
         }
 
         // Checks which init veriant spawn option is checked
-        else if (_randomTwxtureOnSpawn)
+        else if (_randomTextureOnSpawn)
         {
             SetRandomTexture();
         }
@@ -144,7 +144,7 @@ public class ItemClass : MonoBehaviour, IInteractable
     /// <summary>
     /// A void to check if there's any errors can be found in this items inspector data
     /// </summary>
-    protected virtual void CheckRequredData()
+    protected virtual void CheckRequiredData()
     {
         string errorMessage = "Item ";
         int errorCount = 0;

@@ -171,8 +171,8 @@ public class ItemDatabaseManager : MonoBehaviour
     {
         // Loaded from Resources at runtime, so the asset must sit under a Resources folder at this
         // path.
-        DefaultItemDatabaseData frefabLoader = Resources.Load<DefaultItemDatabaseData>("Scripts/Scriptable Objects/Debug/DefaultItemDatabaseArray");
+        DefaultItemDatabaseData prefabLoader = Resources.Load<DefaultItemDatabaseData>("Scripts/Scriptable Objects/Debug/DefaultItemDatabaseArray");
 
-        _ItemDatabase = frefabLoader.GetDatabaseValues();
+        _ItemDatabase = prefabLoader.GetDatabaseValues();
     }
 }

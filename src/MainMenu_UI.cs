@@ -51,7 +51,7 @@ public class MainMenu_UI : MonoBehaviour
         Image imageComponent = _menuLoadingScreen.GetComponent<Image>();
         // The loading screen's first child must carry a SpriteRenderer; it fades in 1.8 s so it is
         // gone before the parent image finishes at 2 s.
-        SpriteRenderer seedPreviewImageComponenet = _menuLoadingScreen.transform.GetChild(0).GetComponent<SpriteRenderer>();
+        SpriteRenderer seedPreviewImageComponent = _menuLoadingScreen.transform.GetChild(0).GetComponent<SpriteRenderer>();
 
         if (imageComponent != null)
         {
@@ -60,7 +60,7 @@ public class MainMenu_UI : MonoBehaviour
                 _menuLoadingScreen.SetActive(false);
             });
 
-            seedPreviewImageComponenet.DOFade(0f, 1.8f).SetEase(Ease.InExpo);
+            seedPreviewImageComponent.DOFade(0f, 1.8f).SetEase(Ease.InExpo);
         }
         else
         {

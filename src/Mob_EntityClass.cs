@@ -158,7 +158,7 @@ public class Mob_EntityClass : MonoBehaviour, IHasHealth
     /// <summary>
     /// A getter for the mobs animator
     /// </summary>
-    public Animator ThisMobsAnimatior { get => _thisMobsAnimator; }
+    public Animator ThisMobsAnimator { get => _thisMobsAnimator; }
     /// <summary>
     /// A getter for the mobs attack distance
     /// </summary>

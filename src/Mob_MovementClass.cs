@@ -57,13 +57,13 @@ public class Mob_MovementClass : MonoBehaviour
             PlayerInRange = false;
             _mobNavAgent.isStopped = false;
             _mobNavAgent.SetDestination(_sceneLoader.GetPlayerPosition());
-            _entityClass.ThisMobsAnimatior.SetBool("isMoving", true);
+            _entityClass.ThisMobsAnimator.SetBool("isMoving", true);
         }
         else
         {
             PlayerInRange = _playerDistance <= 2 + _attackRange;
             _mobNavAgent.isStopped = true;
-            _entityClass.ThisMobsAnimatior.SetBool("isMoving", false);
+            _entityClass.ThisMobsAnimator.SetBool("isMoving", false);
         }
     }
 

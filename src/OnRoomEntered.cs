@@ -125,7 +125,7 @@ public class OnRoomEntered : MonoBehaviour
     }
 
     /// <summary>
-    /// When player enters this rooms space, start a lerp towards the arranged _thisRoomsFoxEndDistance 
+    /// When player enters this rooms space, start a lerp towards the arranged _thisRoomsFogEndDistance 
     /// </summary>
     /// <param name="other">What entered this rooms space</param>
     private void OnTriggerEnter (Collider other)

@@ -7,7 +7,7 @@ using Quaternion = UnityEngine.Quaternion;
 
 public class UI_Manager : MonoBehaviour
 {
-	[SerializeField] private int _notificationDysplayTime = 2;
+	[SerializeField] private int _notificationDisplayTime = 2;
 	
 	[Header("Coin Management")]
    	[SerializeField] private TextMeshProUGUI _coinCountText;
@@ -132,7 +132,7 @@ public class UI_Manager : MonoBehaviour
 		string itemValueStr = (itemValue < 1000) ? $"{itemValue}" : $"{ConvertTo_CompactNotationFormat(itemValue)}";
 		string message = $"- {itemName}: +{itemValueStr} Coins\n";
 		
-		// Each message is stamped with game time and stays visible for _notificationDysplayTime
+		// Each message is stamped with game time and stays visible for _notificationDisplayTime
 		// seconds, for example 2 s.
 		float time = Time.time;
 
@@ -158,7 +158,7 @@ public class UI_Manager : MonoBehaviour
 			
 			// Messages are queued in time order, so expired ones are always at the front. The loop
 			// stops at the first message that has not yet expired.
-			while (_notificationQueue.Count > 0 && (currentTime - _notificationQueue.Peek().time) >= _notificationDysplayTime)
+			while (_notificationQueue.Count > 0 && (currentTime - _notificationQueue.Peek().time) >= _notificationDisplayTime)
 			{
 				_notificationQueue.Dequeue();
 			}
