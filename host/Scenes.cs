@@ -44,7 +44,7 @@ namespace Host
             _door = Engine.Asset(DoorPrefab);
             _themes = Engine.Asset(Themes);
             var mobData = Engine.Asset(ScriptableObject.CreateInstance<MobData>)
-                .Set("_maximumHealth", 30f).Set("_attackRange", 1f).Set("_attackSphereCircumference", 0.8f)
+                .Set("_maximumHealth", 30f).Set("_attackRange", 1f).Set("_attackSphereRadius", 0.8f)
                 .Set("_attackDamage", 15f).Set("_enemyLayer", (LayerMask)(1 << PlayerLayer));
             _mobCollections = Engine.Asset(() => new[] { MobCollection(mobData, false), MobCollection(mobData, true) });
 

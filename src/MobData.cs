@@ -8,7 +8,7 @@ public class MobData : ScriptableObject
     [SerializeField] private float _currentHealth = 1;
     [SerializeField] private float _attackRange = 0.5f;
     [SerializeField] private float _attackHeight = 1;
-    [SerializeField] private float _attackSphereCircumference = 0.5f;
+    [SerializeField] private float _attackSphereRadius = 0.5f;
     [SerializeField] private LayerMask _enemyLayer;
     [SerializeField] private float _attackDamage = 15;
 
@@ -43,9 +43,9 @@ public class MobData : ScriptableObject
     {
         get => _attackHeight;
     }
-    public float AttackSphereCircumfrence
+    public float AttackSphereRadius
     {
-        get => _attackSphereCircumference;
+        get => _attackSphereRadius;
     }
     /// <summary>
     /// The mask's bit value as an int, e.g. a mask with only layer 3 gives 8.

@@ -96,7 +96,7 @@ public class Mob_EntityClass : MonoBehaviour, IHasHealth
     /// <summary>
     /// The size of this mobs attack effect sphere
     /// </summary>
-    private float _attackSphereCircumference;
+    private float _attackSphereRadius;
     /// <summary>
     /// The mobs attack damage
     /// </summary>
@@ -192,7 +192,7 @@ public class Mob_EntityClass : MonoBehaviour, IHasHealth
         _attackDamage = _thisMobsData.AttackDamage;
         _attackRange = _thisMobsData.AttackRange;
         _attackHeight = _thisMobsData.AttackHeight;
-        _attackSphereCircumference = _thisMobsData.AttackSphereCircumfrence;
+        _attackSphereRadius = _thisMobsData.AttackSphereRadius;
         #endregion
 
         _thisMobsState = MobState.IDLE;
@@ -456,7 +456,7 @@ public class Mob_EntityClass : MonoBehaviour, IHasHealth
             // Sphere centre sits _attackRange in front of the mob and _attackHeight up; the same
             // formula draws the gizmo below.
             Vector3 spherePos = transform.position + (transform.forward * _attackRange) + (transform.up * _attackHeight);
-            Collider[] hitColliders = Physics.OverlapSphere(spherePos, _attackSphereCircumference, _playerLayer);
+            Collider[] hitColliders = Physics.OverlapSphere(spherePos, _attackSphereRadius, _playerLayer);
             foreach (var hitCollider in hitColliders)
             {
                 if (hitCollider.TryGetComponent(out IHasHealth target))
@@ -480,7 +480,7 @@ public class Mob_EntityClass : MonoBehaviour, IHasHealth
         Gizmos.color = Color.green;
         Vector3 spherePos = transform.position + (transform.forward * _attackRange) + (transform.up * _attackHeight);
 
-        Gizmos.DrawWireSphere(spherePos, _attackSphereCircumference);
+        Gizmos.DrawWireSphere(spherePos, _attackSphereRadius);
     }
 
     /// <summary>

@@ -11,7 +11,7 @@ public class PlayerScr_CombatController : MonoBehaviour
     [SerializeField] private bool _isDealingDamage = false;
     
     [SerializeField] private float _attackRange = 2;
-    [SerializeField] private float _attackSphereCircumference = 0.5f;
+    [SerializeField] private float _attackSphereRadius = 0.5f;
     [SerializeField] private float _attackDamage = 10;
 
     [SerializeField] private LayerMask _enemyLayer;
@@ -57,10 +57,10 @@ public class PlayerScr_CombatController : MonoBehaviour
     {
         
         // The overlap sphere sits _attackRange units ahead of the player, e.g. 2 units forward
-        // with radius 0.5, despite the field name.
+        // with radius 0.5.
         Vector3 center = transform.position + (transform.forward * _attackRange);
 
-        Collider[] hitColliders = Physics.OverlapSphere(center, _attackSphereCircumference, _enemyLayer);
+        Collider[] hitColliders = Physics.OverlapSphere(center, _attackSphereRadius, _enemyLayer);
 
         foreach (Collider enemy in hitColliders)
         {
@@ -81,7 +81,7 @@ public class PlayerScr_CombatController : MonoBehaviour
     private void OnDrawGizmosSelected()
     {
         Gizmos.color = Color.red;
-        Gizmos.DrawWireSphere(transform.position + transform.forward * _attackRange, _attackSphereCircumference);
+        Gizmos.DrawWireSphere(transform.position + transform.forward * _attackRange, _attackSphereRadius);
     }
 
 
