@@ -41,7 +41,7 @@ public class DungeonDoor_Open : MonoBehaviour, IInteractable
 
     private Outline _outlineComponent;
 
-    private SceneManager_Scr Scene_Loader;
+    private SceneManager_Scr _sceneLoader;
 
     private GameObject _playerObj = null;
     private FirstPersonPlayerMovement _playerMovementScript;
@@ -81,7 +81,7 @@ public class DungeonDoor_Open : MonoBehaviour, IInteractable
 
     void Start() 
     {
-        Scene_Loader = SceneManager_Scr.Instance;
+        _sceneLoader = SceneManager_Scr.Instance;
 
         _playerObj = GameObject.FindGameObjectWithTag("Player");
 
@@ -123,12 +123,12 @@ public class DungeonDoor_Open : MonoBehaviour, IInteractable
             return; 
         }
 
-        float doorRotation = _defaultDoorOpenDuration;
+        float durationMultiplier = _defaultDoorOpenDuration;
         bool playerSprintCheck = _playerMovementScript.IsSprinting;
 
         if (playerSprintCheck)
         {
-            doorRotation = _sprintingDoorOpenDuration;
+            durationMultiplier = _sprintingDoorOpenDuration;
         }
 
         if (_doorOpen == true)
@@ -148,15 +148,15 @@ public class DungeonDoor_Open : MonoBehaviour, IInteractable
 
             // Negative angle when the player stands on the marker's right, so the door turns away
             // from them.
-            if (IsPlayerOnRightSide(Scene_Loader.GetPlayerPosition()))
+            if (IsPlayerOnRightSide(_sceneLoader.GetPlayerPosition()))
             {
-                RotateDoor(transform.localEulerAngles.y, -1.0f * _angle, _openDuration * doorRotation);
+                RotateDoor(transform.localEulerAngles.y, -1.0f * _angle, _openDuration * durationMultiplier);
                 _doorOpen = true;
 
             }
             else
             {
-                RotateDoor(transform.localEulerAngles.y, _angle, _openDuration * doorRotation);
+                RotateDoor(transform.localEulerAngles.y, _angle, _openDuration * durationMultiplier);
                 _doorOpen = true;
             }
         }
@@ -173,7 +173,7 @@ public class DungeonDoor_Open : MonoBehaviour, IInteractable
         // Other colliders can enter the trigger, so only the Player tag is handled.
         if(other.tag != "Player") { return; }
 
-        float doorRotation = _sprintingDoorOpenDuration;
+        float durationMultiplier = _sprintingDoorOpenDuration;
         bool playerSprintCheck = _playerMovementScript.IsSprinting;
 
         if (playerSprintCheck)
@@ -187,15 +187,15 @@ public class DungeonDoor_Open : MonoBehaviour, IInteractable
                     _playerCameraActionsScript.ShakeCamera(0.5f, 1.0f, 10.0f, 10);
                 }
 
-                if (IsPlayerOnRightSide(Scene_Loader.GetPlayerPosition()))
+                if (IsPlayerOnRightSide(_sceneLoader.GetPlayerPosition()))
                 {
-                    RotateDoor(transform.localEulerAngles.y, -1.0f * _angle, _openDuration * doorRotation);
+                    RotateDoor(transform.localEulerAngles.y, -1.0f * _angle, _openDuration * durationMultiplier);
                     _doorOpen = true;
 
                 }
                 else
                 {
-                    RotateDoor(transform.localEulerAngles.y, _angle, _openDuration * doorRotation);
+                    RotateDoor(transform.localEulerAngles.y, _angle, _openDuration * durationMultiplier);
                     _doorOpen = true;
                 }
             }
