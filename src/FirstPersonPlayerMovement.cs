@@ -31,9 +31,9 @@ public class FirstPersonPlayerMovement : MonoBehaviour
     [Header("Sprint Controls")]
     [SerializeField] private float _sprintSpeedIncrease = 1.5f;
     [SerializeField] private float _BobFrequencyMultiplyer = 1.5f;
-    private float _bobFrequencyMultiplyer = 1.5f;
+    private float _currentBobFrequencyMultiplyer = 1.5f;
     [SerializeField] private float _BobMagnitudeMultiplyer = 1.5f;
-    private float _bobMagnitudeMultiplyer = 1.5f;
+    private float _currentBobMagnitudeMultiplyer = 1.5f;
     
     public bool IsIdle { get; private set; } = false;
     public bool IsSprinting { get; private set; } = false;
@@ -102,8 +102,8 @@ public class FirstPersonPlayerMovement : MonoBehaviour
 
             if (_enableHeadBobbing)
             {
-                _bobFrequencyMultiplyer = _BobFrequencyMultiplyer;
-                _bobMagnitudeMultiplyer = _BobMagnitudeMultiplyer;
+                _currentBobFrequencyMultiplyer = _BobFrequencyMultiplyer;
+                _currentBobMagnitudeMultiplyer = _BobMagnitudeMultiplyer;
                 
             }
         }
@@ -113,8 +113,8 @@ public class FirstPersonPlayerMovement : MonoBehaviour
             _finalSpeed = _baseSpeed;
             
             // Walking always resets the bob multipliers to 1, even when bobbing is disabled.
-            _bobFrequencyMultiplyer = 1f;
-            _bobMagnitudeMultiplyer = 1f;
+            _currentBobFrequencyMultiplyer = 1f;
+            _currentBobMagnitudeMultiplyer = 1f;
         }
         
         Vector3 move = transform.right * moveX + transform.forward * moveZ;
@@ -144,7 +144,7 @@ public class FirstPersonPlayerMovement : MonoBehaviour
         if (moveAmount > 0.1f)  // Only apply bobbing if the player is moving
         {
             // Calculate the head bob motion using sine waves
-            float bobHeight = Mathf.Sin(Time.time * (_bobFrequency*_bobFrequencyMultiplyer)) * (_bobMagnitude*_bobMagnitudeMultiplyer);
+            float bobHeight = Mathf.Sin(Time.time * (_bobFrequency*_currentBobFrequencyMultiplyer)) * (_bobMagnitude*_currentBobMagnitudeMultiplyer);
             
             // Smoothly adjust the camera's local position
             _playerCamera.localPosition = Vector3.Lerp(_playerCamera.localPosition, _originalCameraPosition + new Vector3(0f, bobHeight, 0f), _rotationSmoothing * Time.deltaTime);
