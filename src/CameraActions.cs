@@ -11,7 +11,7 @@ public class CameraActions : MonoBehaviour
 		// Fields set in the Inspector take priority. Otherwise the script falls back to the same
 		// object and to a child named "CameraRig".
 		_PlayerMovementScript = _PlayerMovementScript != null ? _PlayerMovementScript : this.gameObject.GetComponent<FirstPersonPlayerMovement>();
-		_cameraRig = _cameraRig != null ? _cameraRig : this.transform.gameObject.transform.Find("CameraRig");
+		_cameraRig = _cameraRig != null ? _cameraRig : transform.Find("CameraRig");
 	}
 
 	/// <summary>

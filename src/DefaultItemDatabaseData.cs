@@ -14,7 +14,7 @@ public class DefaultItemDatabaseData : ScriptableObject
         {
             DefaultItemDatabase = new List<GameObject>
             {
-                Resources.Load<GameObject>("The Prefabs Path") ?? null
+                Resources.Load<GameObject>("The Prefabs Path")
             };
 
             return DefaultItemDatabase.ToArray();

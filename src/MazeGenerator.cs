@@ -8,7 +8,6 @@ using Unity.AI.Navigation;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.SceneManagement;
-using static MazeGenerator;
 using Scene = UnityEngine.SceneManagement.Scene;
 public class MazeGenerator : MonoBehaviour
 {
@@ -998,7 +997,7 @@ public class MazeGenerator : MonoBehaviour
                 if (UnityEngine.Random.Range(0, 100) < _monsterSpawnChancePercent)
                 {
                     Vector3 cellPos = cell.transform.position;
-                    GameObject _mobCollectionsParent = new GameObject($"MobCollection_{cellPos}") { transform = { position = cellPos } }; ;
+                    GameObject _mobCollectionsParent = new GameObject($"MobCollection_{cellPos}") { transform = { position = cellPos } };
 
                     GameObject collectionsObj = (GameObject)Instantiate
                         (_dungeonMobCollectionsPrefabs[UnityEngine.Random.Range(0, _dungeonMobCollectionsPrefabs.Length)], _dungeonScene);

@@ -14,7 +14,6 @@ public class MobData : ScriptableObject
 
     public float MaximumHealth {
         get { return _maximumHealth; }
-        private set { }
     }
     /// <summary>
     /// While _currentHealthIsMaxHealth is set, the stored _currentHealth is ignored and
@@ -33,7 +32,6 @@ public class MobData : ScriptableObject
                 return _currentHealth;
             }
         }
-        private set {}
     }
     public float AttackRange
     {
@@ -52,7 +50,7 @@ public class MobData : ScriptableObject
     /// </summary>
     public int EnemyLayer
     {
-        get => (int)_enemyLayer;
+        get => _enemyLayer;
     }
     public float AttackDamage
     {

@@ -73,7 +73,6 @@ public class Mob_MovementClass : MonoBehaviour
     /// <param name="canMove">Whether this entity is given movement sattus or not.</param>
     public void MovementEnabled(bool canMove)
     {
-        // Stores canMove as given.
-        _canMove = canMove ? _canMove = true : _canMove = false;
+        _canMove = canMove;
     }
 }

@@ -67,7 +67,7 @@ public class OnRoomEntered : MonoBehaviour
 
     private void Awake()
     {
-        thisRoomsCollider = gameObject.GetComponent<Collider>() ?? thisRoomsCollider;
+        thisRoomsCollider = gameObject.GetComponent<Collider>();
     }
 
     /// <summary>

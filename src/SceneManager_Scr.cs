@@ -247,10 +247,7 @@ private IEnumerator _WaitWhileLoad(string _SceneName, LoadSceneMode loadMode)
 	
 	public void WaitWhileLoadThenUnload(SceneName loadSceneName, SceneName unloadSceneName, LoadSceneMode loadMode)
 	{
-		string _loadScene = SceneNameToString(loadSceneName);
-		string _unloadScene = SceneNameToString(unloadSceneName);
-		
-		StartCoroutine(_WaitWhileLoadThenUnload(_loadScene, _unloadScene,loadMode));
+		StartCoroutine(_WaitWhileLoadThenUnload(SceneNameToString(loadSceneName), SceneNameToString(unloadSceneName), loadMode));
 	}
 
 	/// <summary>

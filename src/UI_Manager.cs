@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using System.Numerics;
 using System.Text;
 using TMPro;
 using UnityEngine;
-using Quaternion = UnityEngine.Quaternion;
 
 public class UI_Manager : MonoBehaviour
 {
@@ -15,7 +13,7 @@ public class UI_Manager : MonoBehaviour
    	[Space] 
    	[Header("Notification Management")] 
    	[SerializeField] private TextMeshProUGUI _playerNotification;
-   	private Queue<(string messege, float time)> _notificationQueue = new Queue<(string, float)>();
+   	private Queue<(string message, float time)> _notificationQueue = new Queue<(string, float)>();
    
    	private static UI_Manager _instance;
    	
@@ -174,10 +172,9 @@ public class UI_Manager : MonoBehaviour
 	{
 		StringBuilder stringBuilder = new StringBuilder();
 
-		foreach ((string messege, float time) item in _notificationQueue)
+		foreach ((string message, float time) item in _notificationQueue)
 		{
-			string message = item.messege;
-			stringBuilder.Append(message);
+			stringBuilder.Append(item.message);
 		}
 
 		_playerNotification.text = stringBuilder.ToString();
