@@ -367,10 +367,10 @@ public class MazeGenerator : MonoBehaviour
     private void GenerateRooms()
     {
         // Calculate the number of rooms based on the maze size and the room size factor.
-        int rooms = _mazeWidth * _mazeDepth;
+        int cellCount = _mazeWidth * _mazeDepth;
         // One room is wanted per _roomSizeFactor cells. For example, 30 x 30 = 900 cells with a
         // factor of 10 gives 90 rooms. A factor of 0 throws, because this is integer division.
-        int roomCount = rooms / _roomSizeFactor;
+        int roomCount = cellCount / _roomSizeFactor;
         int failures = 0;
         int roomsGenerated = 0;
 
@@ -672,10 +672,10 @@ public class MazeGenerator : MonoBehaviour
         // Ensure no other doors are directly adjacent to this cell
         foreach (var doorCell in doorCells)
         {
-            int doorX = Mathf.Abs((int)doorCell.transform.position.x / _cellSize - cellX);
-            int doorZ = Mathf.Abs((int)doorCell.transform.position.z / _cellSize - cellZ);
+            int offsetX = Mathf.Abs((int)doorCell.transform.position.x / _cellSize - cellX);
+            int offsetZ = Mathf.Abs((int)doorCell.transform.position.z / _cellSize - cellZ);
 
-            if ((doorX == 1 && doorZ == 0) || (doorX == 0 && doorZ == 1))
+            if ((offsetX == 1 && offsetZ == 0) || (offsetX == 0 && offsetZ == 1))
             {
                 return false; // Not allowed to place if too close to another door
             }
