@@ -144,9 +144,9 @@ public class SceneManager_Scr : MonoBehaviour
 	/// <summary>
 	/// The loadMode argument is ignored for UNLOAD.
 	/// </summary>
-	public void SceneManagerLoad(SceneName SceneName, loadState State, LoadSceneMode loadMode)
+	public void SceneManagerLoad(SceneName sceneName, loadState State, LoadSceneMode loadMode)
 	{
-        ReturnSceneName(SceneName);
+        ReturnSceneName(sceneName);
 		
         if (_currentSceneName != null)
 		{
@@ -184,29 +184,29 @@ public class SceneManager_Scr : MonoBehaviour
 	
 	
 	
-	public void WaitWhileLoad(SceneName SceneName, LoadSceneMode loadMode)
+	public void WaitWhileLoad(SceneName sceneName, LoadSceneMode loadMode)
 	{
 		string loadedSceneName;
 
-		switch (SceneName)
+		switch (sceneName)
 		{
-			case global::SceneName.ManagerMaster:
+			case SceneName.ManagerMaster:
 				loadedSceneName = _ManagerMasterScene;
 				break;
 			
-			case global::SceneName.DungeonGenV2:
+			case SceneName.DungeonGenV2:
 				loadedSceneName = _DungeonGenV2Scene;
 				break;
 			
-			case global::SceneName.TheOverworld:
+			case SceneName.TheOverworld:
 				loadedSceneName = _TheOverworld;
 				break;
 			
-			case global::SceneName.PlayerScene:
+			case SceneName.PlayerScene:
 				loadedSceneName = _PlayerScene;
 				break;
 
-			case global::SceneName.MainMenu_UI:
+			case SceneName.MainMenu_UI:
 				loadedSceneName = _MainMenuUI_Scene;
 				break;
 
@@ -298,23 +298,23 @@ private IEnumerator _WaitWhileLoad(string _SceneName, LoadSceneMode loadMode)
 
 
 
-	public string SceneNameToString(SceneName SceneName)
+	public string SceneNameToString(SceneName sceneName)
 	{
-		switch (SceneName)
+		switch (sceneName)
 		{
-			case global::SceneName.ManagerMaster:
+			case SceneName.ManagerMaster:
 				return _ManagerMasterScene;
 			
-			case global::SceneName.DungeonGenV2:
+			case SceneName.DungeonGenV2:
 				return _DungeonGenV2Scene;
 			
-			case global::SceneName.TheOverworld:
+			case SceneName.TheOverworld:
 				return _TheOverworld;
 			
-			case global::SceneName.PlayerScene:
+			case SceneName.PlayerScene:
 				return _PlayerScene;
 			
-			case global::SceneName.MainMenu_UI:
+			case SceneName.MainMenu_UI:
 				return _MainMenuUI_Scene;
 			
 			default:
@@ -328,23 +328,23 @@ private IEnumerator _WaitWhileLoad(string _SceneName, LoadSceneMode loadMode)
 	/// <summary>
 	/// An unknown value returns a default Scene, which is not valid, instead of throwing.
 	/// </summary>
-	public Scene SceneNameToScene(SceneName SceneName)
+	public Scene SceneNameToScene(SceneName sceneName)
 	{
-		switch (SceneName)
+		switch (sceneName)
 		{
-			case global::SceneName.ManagerMaster:
+			case SceneName.ManagerMaster:
 				return SceneManager.GetSceneByName(_ManagerMasterScene);
 			
-			case global::SceneName.DungeonGenV2:
+			case SceneName.DungeonGenV2:
 				return SceneManager.GetSceneByName(_DungeonGenV2Scene);
 			
-			case global::SceneName.TheOverworld:
+			case SceneName.TheOverworld:
 				return SceneManager.GetSceneByName(_TheOverworld);
 			
-			case global::SceneName.PlayerScene:
+			case SceneName.PlayerScene:
 				return SceneManager.GetSceneByName(_PlayerScene);
 			
-			case global::SceneName.MainMenu_UI:
+			case SceneName.MainMenu_UI:
 				return SceneManager.GetSceneByName(_MainMenuUI_Scene);
 			
 			default:
